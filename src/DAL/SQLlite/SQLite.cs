@@ -1,0 +1,7 @@
+namespace SyviTor.DAL.SQLlite
+{
+    public class SQLite
+    {
+       
+    }
+}

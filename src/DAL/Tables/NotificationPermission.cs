@@ -1,0 +1,11 @@
+using SQLite;
+namespace SyviTor.DAL.Tables
+{
+    public class NotificationPermission
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+
+        public bool HasAllowedNotification { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace SyviTor.Models
+{
+    public class HamburgerListData
+    {
+        public string Caption { get; set; }
+        public Action Action { get; set; }
+    }
+}

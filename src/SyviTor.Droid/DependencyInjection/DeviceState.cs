@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using SyviTor.Droid;
+using SyviTor.Utilities;
+using SyviTor.Droid.Utility;
+
+namespace SyviTor.Droid
+{
+    public class DeviceState : IDeviceState
+    {
+        public DeviceState()
+        {
+
+        }
+        public bool isNetworkReachable()
+        {
+            return Connectivity.CheckConnectivity();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using SQLite;
+using SyviTor.DAL.SQLlite;
+using System;
+using System.IO;
+
+namespace SyviTor.Droid.Utility
+{
+    public class DbHelper : IDbHelper
+    {
+        public SQLiteConnection GetConnection()
+        {
+            var sqliteFilename = "SQLiteEx.db3";
+            string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal); // Documents folder
+            var path = Path.Combine(documentsPath, sqliteFilename);
+            if (!File.Exists(path))
+            {
+                File.Create(path);
+            }
+            var conn = new SQLite.SQLiteConnection(path, storeDateTimeAsTicks: true);
+            return conn;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using SyviTor.Utilities;
+using static Xamarin.Essentials.Permissions;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android;
+using Android.Content;
+using Android.Gms.Common.Apis;
+using Android.Gms.Common;
+
+namespace SyviTor.Droid.Utility
+{
+    public class DeviceVersion : IDeviceVersion
+    {
+        public DeviceVersion()
+        {
+
+        }
+        public bool isVersionBelowAndroidM()
+        {
+            return (int)Android.OS.Build.VERSION.SdkInt < (int)Android.OS.BuildVersionCodes.M;
+        }
+    }
+}
