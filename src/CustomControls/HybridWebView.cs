@@ -41,6 +41,10 @@ namespace SyviTor.CustomControls
         }
 
 
+        public void HideWebNavBarCallAPIEvent(bool isNavBarNeedToShow)
+        {
+        }
+
         public delegate void WebViewRendererDelegate(object eventType);
         public void CallNativeMethod(object eventType)
 		{

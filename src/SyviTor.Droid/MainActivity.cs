@@ -23,7 +23,6 @@ using Android.Locations;
 using Android;
 using Android.Preferences;
 using System.Threading.Tasks;
-using SyviTor.Droid.Hud;
 using Android.Content.Res;
 using VelsaTor.Droid.Utility;
 using SyviTor;
@@ -92,7 +91,7 @@ namespace SyviTor.Droid
                 SubscribeForAction();
                 SubscribeForRating();
                 base.OnCreate(savedInstanceState);
-                isUpdateNeeded = CheckUpdate.NeedUpdate(this);
+                isUpdateNeeded = Utilities.Utility.NeedUpdate();
                 App.IsUpdateAvailable = isUpdateNeeded;
 
 

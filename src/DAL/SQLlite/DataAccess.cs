@@ -23,7 +23,10 @@ namespace SyviTor.DAL.SQLlite
             var MenuItem = GetAllMenus();
 
             if (MenuItem != null && MenuItem.Count > 0)
+            {
+                menus.Id = MenuItem[0].Id;
                 return this.dbConn.Update(menus);
+            }
             else
                 return this.dbConn.Insert(menus);
         }
@@ -47,7 +50,10 @@ namespace SyviTor.DAL.SQLlite
         {
             var UserDetails = RetrieveUserDetails();
             if(UserDetails != null && UserDetails.Count > 0)
+            {
+                user.Id = UserDetails[0].Id;
                 this.dbConn.Update(user);
+            }
             else
                 this.dbConn.Insert(user);
         }
@@ -57,7 +63,10 @@ namespace SyviTor.DAL.SQLlite
             var fireBaseDetails = RetrieveFireBaseDetails();
 
             if (fireBaseDetails != null && fireBaseDetails.Count > 0)
+            {
+                fireBaseDetail.Id = fireBaseDetails[0].Id;
                 this.dbConn.Update(fireBaseDetail);
+            }
             else
                 this.dbConn.Insert(fireBaseDetail);
         }
@@ -87,7 +96,10 @@ namespace SyviTor.DAL.SQLlite
             var Permission = GetNotificationPermission();
 
             if (Permission != null && Permission.Count > 0)
+            {
+                isAllowed.Id = Permission[0].Id;
                 this.dbConn.Update(isAllowed);
+            }
             else
                 this.dbConn.Insert(isAllowed);
         }

@@ -3,6 +3,7 @@ using SyviTor.Droid;
 using SyviTor.Utilities;
 using SyviTor.Droid.Utility;
 
+[assembly: Dependency(typeof(SyviTor.Droid.DeviceState))]
 namespace SyviTor.Droid
 {
     public class DeviceState : IDeviceState

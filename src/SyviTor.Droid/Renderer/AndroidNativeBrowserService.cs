@@ -6,6 +6,7 @@ using SyviTor.CommonHelper;
 
 
 
+[assembly: Dependency(typeof(SyviTor.Droid.CustomRenderer.AndroidNativeBrowserService))]
 namespace SyviTor.Droid.CustomRenderer
 {
     public class AndroidNativeBrowserService : INativeBrowserService

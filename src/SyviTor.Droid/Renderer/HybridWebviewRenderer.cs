@@ -29,6 +29,7 @@ using SyviTor.CommonHelper;
 using SyviTor.Utilities;
 using Firebase.Crashlytics;
 
+[assembly: ExportRenderer(typeof(HybridWebView), typeof(SyviTor.Droid.CustomRenderer.HybridWebViewRenderer))]
 namespace SyviTor.Droid.CustomRenderer
 {
     public class HybridWebViewRenderer : ViewRenderer<HybridWebView, Android.Webkit.WebView>

@@ -3,6 +3,7 @@ using SyviTor.DAL.SQLlite;
 using System;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyviTor.Droid.Utility.DbHelper))]
 namespace SyviTor.Droid.Utility
 {
     public class DbHelper : IDbHelper

@@ -9,6 +9,7 @@ using Android.Content;
 using Android.Gms.Common.Apis;
 using Android.Gms.Common;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyviTor.Droid.Utility.DeviceVersion))]
 namespace SyviTor.Droid.Utility
 {
     public class DeviceVersion : IDeviceVersion

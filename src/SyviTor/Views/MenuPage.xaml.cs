@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SyviTor.CommonHelper;
-using SyviTor.Helpers;
 using SyviTor.Utilities;
 
 namespace SyviTor.Views
@@ -498,6 +497,35 @@ namespace SyviTor.Views
                 this.TranslateTo(-App.ScreenWidth, this.TranslationY, 250);
                 CallWebViewNativeMethod(Constants.MiniCricketUrl);
             }
+        }
+
+        public void CallWebViewNativeMethod(string url)
+        {
+            LandingPage landingpage = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
+            if (url.ToLower().Contains("http"))
+            {
+                landingpage.webVw.CallNativeMethod(url);
+            }
+            else
+            {
+                if (url.Contains(Constants.SignOutUrl))
+                {
+                    url = $"{url}/?appurl={Convert.ToBase64String(Utility.getDeviceInfo())}";
+                }
+                landingpage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
+                if (url.Contains(Constants.SignOutUrl))
+                {
+                    landingpage.webVw.CallNativeMethod("ClearCache");
+                }
+            }
+            landingpage.menuGrid.IsVisible = false;
+        }
+
+        public void ClearCache()
+        {
+            LandingPage landingpage = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
+            landingpage.webVw.CallNativeMethod("ClearCache");
+            landingpage.menuGrid.IsVisible = false;
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace SyviTor.CommonHelper
+{
+    public interface INativeBrowserService
+    {
+        void LaunchNativeEmbeddedBrowser(string url);
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace SyviTor.DAL.SQLlite
+{
+    public interface IDbHelper
+    {
+        SQLiteConnection GetConnection();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyviTor.Utilities
+{
+    public interface IDeviceState
+    {
+        bool isNetworkReachable();
+    }
+}

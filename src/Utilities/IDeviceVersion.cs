@@ -1,0 +1,7 @@
+namespace SyviTor.Utilities
+{
+    public interface IDeviceVersion
+    {
+        bool isVersionBelowAndroidM();
+    }
+}
