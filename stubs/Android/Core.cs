@@ -300,7 +300,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
-        public bool IsFinishing { get; private set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -310,11 +309,7 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
         public virtual void OnBackPressed() => Finish();
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            Android.Phone.Finished(this);
-        }
+        public void Finish() => Android.Phone.Finished(this);
 
         public void StartActivityForResult(Intent intent, int requestCode) => Android.Phone.Show("activity", $"start for result {requestCode} {intent.Describe()}");
 

@@ -58,6 +58,8 @@ namespace Android
         public static void Splash()
             => StartActivity(new Intent { Component = Types(typeof(Activity)).First(t => t.GetCustomAttribute<ActivityAttribute>()?.Theme?.Contains("Splash") == true) }, Android.App.Application.Context);
 
+        static readonly List<Activity> activities = new List<Activity>();
+
         public static void StartActivity(Intent intent, Context from)
         {
             if (intent.Component == null || !typeof(Activity).IsAssignableFrom(intent.Component))
@@ -65,17 +67,26 @@ namespace Android
                 Show("activity", "start " + intent.Describe());
                 return;
             }
-            var mode = intent.Component.GetCustomAttribute<ActivityAttribute>()?.LaunchMode;
-            if (Activity != null && Activity.GetType() == intent.Component && !Activity.IsFinishing && mode == Android.Content.PM.LaunchMode.SingleInstance)
+            Open(intent);
+            if ((from as Activity)?.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true)
+                ((Activity)from).Finish();
+        }
+
+        static void Open(Intent intent)
+        {
+            var running = activities.LastOrDefault(a => a.GetType() == intent.Component);
+            if (running != null && intent.Component.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == Android.Content.PM.LaunchMode.SingleInstance)
             {
                 Show("activity", "new intent " + intent.Describe());
-                Activity.Intent = intent;
-                Activity.DispatchNewIntent(intent);
+                Activity = running;
+                running.Intent = intent;
+                running.DispatchNewIntent(intent);
                 return;
             }
             Show("activity", "create " + intent.Describe());
             var activity = (Activity)System.Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
+            activities.Add(activity);
             Activity = activity;
             activity.DispatchCreate(null);
         }
@@ -83,12 +94,15 @@ namespace Android
         public static void Finished(Activity activity)
         {
             Show("activity", "finish " + activity.GetType().Name);
-            if (activity == Activity)
-                CloseApp();
+            activities.Remove(activity);
+            Activity = activities.LastOrDefault();
+            if (Activity == null)
+                Show("app", "closed");
         }
 
         public static void CloseApp()
         {
+            activities.Clear();
             Activity = null;
             Show("app", "closed");
         }

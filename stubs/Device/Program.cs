@@ -50,7 +50,7 @@ static class Program
         switch (command)
         {
             case "launch":
-                var uri = words.Length > 0 && !words[0].Contains('=') ? words[0] : null;
+                var uri = words.Length > 0 && (words[0].Contains(':') || !words[0].Contains('=')) ? words[0] : null;
                 Phone.Launch(uri, Pairs(uri == null ? rest : rest.Substring(uri.Length)));
                 break;
             case "splash": Phone.Splash(); break;
