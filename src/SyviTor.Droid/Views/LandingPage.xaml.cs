@@ -123,7 +123,7 @@ namespace SyviTor.Views
                             if (signOutFlag != null)
                             {
                                 bool flag = (bool)signOutFlag.Value;
-                                MessagingCenter.Send("true", "IsSignedOut");
+                                MessagingCenter.Send(flag ? "Y" : "N", "IsSignedOut");
                             }
                            
                             break;
