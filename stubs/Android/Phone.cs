@@ -2,6 +2,7 @@
 // show (one printed line each), and the user's settings that the system answers from.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 
@@ -30,7 +31,8 @@ namespace Android
         // ---- the main thread ----
         static readonly Queue<Action> queue = new Queue<Action>();
         static Thread main;
-        static int pendingOperations;
+        static int requestsInFlight;
+        static volatile bool answerArrived;
         const int QuietMs = 250;
 
         public static bool OnMainThread => Thread.CurrentThread == main;
@@ -40,6 +42,7 @@ namespace Android
         {
             main = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new MainContext());
+            DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
         }
 
         public static void Post(Action action)
@@ -52,16 +55,18 @@ namespace Android
         {
             while (true)
             {
-                Action next = null;
+                Action next;
                 lock (queue)
                 {
-                    if (queue.Count == 0)
-                        Monitor.Wait(queue, Volatile.Read(ref pendingOperations) > 0 ? 10000 : QuietMs);
-                    if (queue.Count > 0)
-                        next = queue.Dequeue();
+                    while (queue.Count == 0)
+                    {
+                        var timeout = Volatile.Read(ref requestsInFlight) > 0 ? 30000 : answerArrived ? 2000 : QuietMs;
+                        if (!Monitor.Wait(queue, timeout) && queue.Count == 0 && Volatile.Read(ref requestsInFlight) == 0)
+                            return;
+                    }
+                    next = queue.Dequeue();
+                    answerArrived = false;
                 }
-                if (next == null)
-                    return;
                 try { next(); }
                 catch (Exception e) { Show("crash", e.ToString()); }
             }
@@ -79,13 +84,32 @@ namespace Android
                     done.Wait();
                 }
             }
-            public override void OperationStarted() => Interlocked.Increment(ref pendingOperations);
-            public override void OperationCompleted()
-            {
-                Interlocked.Decrement(ref pendingOperations);
-                lock (queue) Monitor.PulseAll(queue);
-            }
             public override SynchronizationContext CreateCopy() => this;
+        }
+
+        // counts the HTTP requests under way, so that the loop waits for them and for the app's code that reads their answers
+        class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                    Interlocked.Increment(ref requestsInFlight);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                {
+                    answerArrived = true;
+                    Interlocked.Decrement(ref requestsInFlight);
+                    lock (queue) Monitor.PulseAll(queue);
+                }
+            }
+
+            public void OnCompleted() { }
+            public void OnError(Exception error) { }
         }
 
         // ---- the system: activities, receivers, permissions ----

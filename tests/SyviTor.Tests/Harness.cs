@@ -55,7 +55,11 @@ namespace SyviTor.Tests
         }
 
         /// <summary>Runs the phone on a script and returns what it printed.</summary>
-        public static string Phone(string home, string serviceUrl, params string[] script)
+        public static string Phone(Backend backend, string home, params string[] script) => Run(home, backend.Url, script);
+
+        public static string Phone(string home, params string[] script) => Run(home, "http://127.0.0.1:9", script);
+
+        static string Run(string home, string serviceUrl, string[] script)
         {
             using (var phone = Start("Device.dll", "", new Dictionary<string, string> { ["HOME"] = home, ["SYVITOR_SERVICE_URL"] = serviceUrl }))
             {
@@ -67,9 +71,18 @@ namespace SyviTor.Tests
             }
         }
 
-        public static string Phone(string home, params string[] script) => Phone(home, "http://127.0.0.1:9", script);
 
         public static string[] Lines(string output, string kind) => output.Split('\n').Where(l => l.StartsWith($"[{kind}]")).ToArray();
+
+        /// <summary>The rows of a table in the phone's SQLite file.</summary>
+        public static T[] Rows<T>(string home) where T : new()
+        {
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(home, "Documents", "SQLiteEx.db3")))
+                return db.Table<T>().ToArray();
+        }
+
+        /// <summary>What the screen shows, one line a visible element.</summary>
+        public static string[] Screens(string output) => string.Join("\n", Lines(output, "screen")).Split("[screen] LandingPage").Skip(1).ToArray();
     }
 
     /// <summary>stubs/Server on its own port (or a given one) with its own data folder.</summary>
