@@ -73,7 +73,6 @@ namespace Android.Webkit
         public static CookieManager Instance { get; } = new CookieManager();
         readonly Dictionary<string, string> cookies = new Dictionary<string, string>();
         public bool HasCookies => cookies.Count > 0;
-        public void SetCookie(string url, string value) => cookies[new Uri(url).Host] = value;
         public string GetCookie(string url) => url != null && Uri.TryCreate(url, UriKind.Absolute, out var uri) && cookies.TryGetValue(uri.Host, out var value) ? value : null;
         public void RemoveAllCookies(IValueCallback callback) => cookies.Clear();
         public void RemoveAllCookie() => cookies.Clear();
