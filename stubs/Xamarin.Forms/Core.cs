@@ -103,6 +103,16 @@ namespace Xamarin.Forms
 
         internal virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
 
+        // makes this element the parent of a child it takes as content
+        internal T Adopt<T>(T child) where T : Element
+        {
+            if (child != null)
+            {
+                child.Parent = this;
+            }
+            return child;
+        }
+
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
@@ -272,14 +282,7 @@ namespace Xamarin.Forms
         public View Content
         {
             get { return content; }
-            set
-            {
-                content = value;
-                if (value != null)
-                {
-                    value.Parent = this;
-                }
-            }
+            set { content = Adopt(value); }
         }
 
         internal override IEnumerable<Element> LogicalChildren => content == null ? Enumerable.Empty<Element>() : new Element[] { content };
@@ -544,14 +547,7 @@ namespace Xamarin.Forms
         public View Content
         {
             get { return content; }
-            set
-            {
-                content = value;
-                if (value != null)
-                {
-                    value.Parent = this;
-                }
-            }
+            set { content = Adopt(value); }
         }
 
         internal override IEnumerable<Element> LogicalChildren => content == null ? Enumerable.Empty<Element>() : new Element[] { content };
