@@ -454,6 +454,12 @@ namespace SyviTor.Droid
                     string result = data.GetStringExtra("result");
                 }
             }
+            else if (requestCode == FILECHOOSER_RESULTCODE && UploadMessage != null)
+            {
+                var result = resultCode == Result.Ok && data == null ? mCapturedImageURI : WebChromeClient.FileChooserParams.ParseResult((int)resultCode, data);
+                UploadMessage.OnReceiveValue(result);
+                UploadMessage = null;
+            }
         }
         public void showPermissionPopUpForPushNotification()
         {

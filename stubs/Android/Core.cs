@@ -311,7 +311,11 @@ namespace Android.App
 
         public void Finish() => Android.Phone.Finished(this);
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Android.Phone.Show("activity", $"start for result {requestCode} {intent.Describe()}");
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            Android.Phone.Show("activity", $"start for result {requestCode} {intent.Describe()}");
+            Android.Phone.WaitingForResult = (this, requestCode);
+        }
 
         public void RequestPermissions(string[] permissions, int requestCode) => Android.Phone.RequestPermissions(this, permissions, requestCode);
 

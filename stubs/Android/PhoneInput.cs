@@ -158,6 +158,20 @@ namespace Android
                 StartActivity(Notification.ContentIntent.Intent, Android.App.Application.Context);
         }
 
+        public static (Activity Activity, int RequestCode)? WaitingForResult;
+
+        /// <summary>The activity the app started for a result answers: Ok with that data, or Canceled.</summary>
+        public static void AnswerActivityResult(Result result, Intent data)
+        {
+            if (WaitingForResult is not (var activity, var requestCode))
+            {
+                Show("activity", "none is waiting for a result");
+                return;
+            }
+            WaitingForResult = null;
+            activity.DispatchActivityResult(requestCode, result, data);
+        }
+
         public static void Rate(float stars)
         {
             if (RatingBar == null)

@@ -62,7 +62,11 @@ namespace Android.Gms.Common.Apis
     {
         public int StatusCode { get; internal set; }
         public void StartResolutionForResult(Activity activity, int requestCode)
-            => Android.Phone.Show("dialog", $"Turn on device location | request {requestCode} | OK, No thanks");
+            => Android.Phone.ShowDialog("Turn on device location", $"request {requestCode}", new[] { "OK", "No thanks" }, pressed =>
+            {
+                Android.Phone.LocationOn |= pressed == "OK";
+                activity.DispatchActivityResult(requestCode, pressed == "OK" ? Result.Ok : Result.Canceled, new Intent());
+            });
     }
 
     public class GoogleApiClient : Java.Lang.Object

@@ -64,7 +64,7 @@ namespace Android.Webkit
 
         public class FileChooserParams : Java.Lang.Object
         {
-            public static Java.Lang.Object ParseResult(int resultCode, Intent data) => data?.Data;
+            public static Java.Lang.Object ParseResult(int resultCode, Intent data) => resultCode == (int)Android.App.Result.Ok ? data?.Data : null;
         }
     }
 
@@ -178,7 +178,7 @@ namespace Android.Webkit
 
         class ValueCallback : Java.Lang.Object, IValueCallback
         {
-            public void OnReceiveValue(Java.Lang.Object value) => Android.Phone.Show("webview", "file chosen " + value);
+            public void OnReceiveValue(Java.Lang.Object value) => Android.Phone.Show("webview", value == null ? "file chooser cancelled" : "file chosen " + value);
         }
 
         class GeolocationCallback : GeolocationPermissions.ICallback

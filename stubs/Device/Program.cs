@@ -62,6 +62,12 @@ static class Program
             case "link": Phone.WebView?.PageNavigate(rest); break;
             case "upload": Phone.WebView?.AskForFile(); break;
             case "geo": Phone.WebView?.AskForLocation(rest); break;
+            case "pick":
+                if (rest.Length == 0)
+                    Phone.AnswerActivityResult(Android.App.Result.Canceled, null);
+                else
+                    Phone.AnswerActivityResult(Android.App.Result.Ok, rest == "camera" ? null : new Android.Content.Intent(null, Android.Net.Uri.Parse(rest)));
+                break;
             case "back": Phone.Back(); break;
             case "network": Phone.SetNetwork(rest == "on"); break;
             case "install": Phone.Installed.Add(rest); break;

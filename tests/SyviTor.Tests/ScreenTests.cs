@@ -91,11 +91,17 @@ namespace SyviTor.Tests
         [Fact]
         public void ThePageCanAskForAFileAndForTheLocation()
         {
-            var output = Harness.Phone(Harness.NewHome(), "launch", "upload", "geo " + Page);
-            var chooser = Harness.Lines(output, "activity").Single(l => l.Contains("CHOOSER"));
+            var output = Harness.Phone(Harness.NewHome(), "location off", "launch", "dialog No thanks",
+                "upload", "pick content://media/external/images/7", "upload", "pick camera", "upload", "pick", "geo " + Page);
+            Assert.Contains("[dialog] closed by No thanks", output);
+            Assert.DoesNotContain("[crash]", output);
+            var chooser = Harness.Lines(output, "activity").First(l => l.Contains("CHOOSER"));
             Assert.StartsWith("[activity] start for result 1 android.intent.action.CHOOSER", chooser);
             Assert.Contains("android.intent.action.GET_CONTENT type=*/* category=android.intent.category.OPENABLE", chooser);
             Assert.Contains("android.media.action.IMAGE_CAPTURE output=file://", chooser);
+            Assert.Contains("[webview] file chosen content://media/external/images/7", output);
+            Assert.Matches(@"\[webview\] file chosen file://\S+/IMG_CapturedImage\.jpg", output);
+            Assert.Contains("[webview] file chooser cancelled", output);
             Assert.Contains($"[webview] geolocation {Page} granted", output);
         }
     }
