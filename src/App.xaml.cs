@@ -89,7 +89,7 @@ namespace SyviTor
                 }
             }
 
-            if (string.IsNullOrEmpty(NavigationParam))
+            if (string.IsNullOrEmpty(NavigationParam) && !isFromPushNotification)
             {
                 MainPage = new NavigationPage(new LandingPage())
                 {

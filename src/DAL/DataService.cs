@@ -95,6 +95,7 @@ namespace SyviTor.DAL
 							{
 								responseString = await response.Content.ReadAsStringAsync();
 							}
+							throw new WebException(response.StatusCode + " " + responseString);
 						}
 						else if (response.Content != null)
 						{

@@ -456,7 +456,7 @@ namespace SyviTor.Droid
             }
             else if (requestCode == FILECHOOSER_RESULTCODE && UploadMessage != null)
             {
-                var result = resultCode == Result.Ok && data == null ? mCapturedImageURI : WebChromeClient.FileChooserParams.ParseResult((int)resultCode, data);
+                var result = resultCode == Result.Ok && data == null ? new[] { mCapturedImageURI } : WebChromeClient.FileChooserParams.ParseResult((int)resultCode, data);
                 UploadMessage.OnReceiveValue(result);
                 UploadMessage = null;
             }
@@ -496,6 +496,12 @@ namespace SyviTor.Droid
         protected override void OnStop()
         {
             base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            locationManager.RemoveUpdates(this);
+            base.OnDestroy();
         }
 
         public void OnProviderDisabled(string provider)

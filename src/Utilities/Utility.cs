@@ -229,7 +229,7 @@ namespace SyviTor.Utilities
         public static void LogAddToCartEvent(string contentData, string contentID, string contentType, string currency, Double price)
         {
             Android.OS.Bundle addToCart = new Android.OS.Bundle();
-            addToCart.PutString("fb_mobile_content_view", "Chicken");
+            addToCart.PutString(Xamarin.Facebook.AppEvents.AppEventsConstants.EventParamContent, contentData);
             addToCart.PutString(Xamarin.Facebook.AppEvents.AppEventsConstants.EventParamContentId, contentID);
             addToCart.PutString(Xamarin.Facebook.AppEvents.AppEventsConstants.EventParamContentType, contentType);
             addToCart.PutString(Xamarin.Facebook.AppEvents.AppEventsConstants.EventParamCurrency, currency);

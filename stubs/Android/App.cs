@@ -501,7 +501,19 @@ namespace Android.Locations
     {
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
-        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) => Android.Phone.Show("location", "updates requested from " + provider);
+        readonly List<ILocationListener> listeners = new List<ILocationListener>();
+
+        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
+        {
+            listeners.Add(listener);
+            Android.Phone.Show("location", "updates requested from " + provider);
+        }
+
+        public void RemoveUpdates(ILocationListener listener)
+        {
+            if (listeners.RemoveAll(l => l == listener) > 0)
+                Android.Phone.Show("location", "updates removed");
+        }
         public bool IsProviderEnabled(string provider) => Android.Phone.LocationOn;
     }
 }

@@ -9,6 +9,16 @@ namespace Java.Lang
     public class Object : IDisposable
     {
         public void Dispose() { }
+
+        // a Java array of objects, as Mono hands one to a method that takes an Object
+        public static implicit operator Object(Object[] value) => value == null ? null : new Array(value);
+
+        sealed class Array : Object
+        {
+            readonly Object[] items;
+            public Array(Object[] items) { this.items = items; }
+            public override string ToString() => string.Join(" ", (object[])items);
+        }
     }
 
     public class Throwable : System.Exception
@@ -304,6 +314,7 @@ namespace Android.App
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
@@ -324,6 +335,7 @@ namespace Android.App
         // the phone's entry points into the activity's life
         internal void DispatchCreate(Bundle state) { OnCreate(state); OnStart(); }
         internal void DispatchNewIntent(Intent intent) => OnNewIntent(intent);
+        internal void DispatchDestroy() { OnStop(); OnDestroy(); }
         internal void DispatchActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 }

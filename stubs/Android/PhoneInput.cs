@@ -95,6 +95,7 @@ namespace Android
         {
             Show("activity", "finish " + activity.GetType().Name);
             activities.Remove(activity);
+            activity.DispatchDestroy();
             Activity = activities.LastOrDefault();
             if (Activity == null)
                 Show("app", "closed");

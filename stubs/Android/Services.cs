@@ -300,6 +300,7 @@ namespace Xamarin.Facebook.AppEvents
     public static class AppEventsConstants
     {
         public const string EventNameAddedToCart = "fb_mobile_add_to_cart";
+        public const string EventParamContent = "fb_content";
         public const string EventParamContentId = "fb_content_id";
         public const string EventParamContentType = "fb_content_type";
         public const string EventParamCurrency = "fb_currency";

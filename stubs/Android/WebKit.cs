@@ -64,7 +64,7 @@ namespace Android.Webkit
 
         public class FileChooserParams : Java.Lang.Object
         {
-            public static Java.Lang.Object ParseResult(int resultCode, Intent data) => resultCode == (int)Android.App.Result.Ok ? data?.Data : null;
+            public static Android.Net.Uri[] ParseResult(int resultCode, Intent data) => resultCode == (int)Android.App.Result.Ok && data?.Data != null ? new[] { data.Data } : null;
         }
     }
 

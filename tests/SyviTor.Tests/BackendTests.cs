@@ -37,6 +37,7 @@ namespace SyviTor.Tests
             {
                 Assert.False(await Utility.IsNewVersionAvailable());
                 await new GetMenuManager(new DataService()).SendTokenDataToService("T9");
+                Assert.False(await new DataService().PostAsync(new System.Uri(SyviTor.CommonHelper.Constants.AuthTokenPostUrl), new System.Net.Http.StringContent("{}")));
                 Assert.Contains("401", backend.Log.ToString());
             }
         }

@@ -92,7 +92,8 @@ namespace SyviTor.Tests
         public void ThePageCanAskForAFileAndForTheLocation()
         {
             var output = Harness.Phone(Harness.NewHome(), "location off", "launch", "dialog No thanks",
-                "upload", "pick content://media/external/images/7", "upload", "pick camera", "upload", "pick", "geo " + Page);
+                "upload", "pick content://media/external/images/7", "upload", "pick camera", "upload", "pick", "geo " + Page,
+                "permission android.permission.ACCESS_FINE_LOCATION grant", "back", "back");
             Assert.Contains("[dialog] closed by No thanks", output);
             Assert.DoesNotContain("[crash]", output);
             var chooser = Harness.Lines(output, "activity").First(l => l.Contains("CHOOSER"));
@@ -103,6 +104,7 @@ namespace SyviTor.Tests
             Assert.Matches(@"\[webview\] file chosen file://\S+/IMG_CapturedImage\.jpg", output);
             Assert.Contains("[webview] file chooser cancelled", output);
             Assert.Contains($"[webview] geolocation {Page} granted", output);
+            Assert.True(output.IndexOf("[location] updates requested from gps") < output.IndexOf("[location] updates removed"));
         }
     }
 }
