@@ -24,7 +24,6 @@ using Android;
 using Android.Preferences;
 using System.Threading.Tasks;
 using Android.Content.Res;
-using VelsaTor.Droid.Utility;
 using SyviTor;
 using Xamarin.Forms;
 using AndroidX.Core.App;

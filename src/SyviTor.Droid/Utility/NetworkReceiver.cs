@@ -1,7 +1,6 @@
 using Android.Content;
-using SyviTor.Droid.Utility;
 
-namespace VelsaTor.Droid.Utility
+namespace SyviTor.Droid.Utility
 {
     public class NetworkReceiver:BroadcastReceiver
     {
