@@ -140,12 +140,12 @@ namespace SyviTor
                 {
                     if (uri.Contains("tormenex-th://") && uri.Contains("MPayInApp") && uri.Contains("Cancel"))
                     {
-                        authArgsUrl = Constants.CancelRLPUrl + "?" + getargs[1].ToString();
+                        authArgsUrl = Constants.CancelRLPUrl + "?" + getargs[1];
                     }
 
                     else if (uri.Contains("tormenex-th://") && uri.Contains("MPayInApp") && uri.Contains("Confirm"))
                     {
-                        authArgsUrl = Constants.ConfirmRLPUrl + "?" + getargs[1].ToString();
+                        authArgsUrl = Constants.ConfirmRLPUrl + "?" + getargs[1];
                     }
                 }
 
@@ -153,17 +153,17 @@ namespace SyviTor
                 {
                     if (uri.Contains("tormenex-th://") && uri.Contains("DolfinAppRedirect") && uri.Contains("success"))
                     {
-                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1].ToString();
+                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1];
                     }
 
                     else if (uri.Contains("tormenex-th://") && uri.Contains("DolfinAppRedirect") && uri.Contains("user_cancel"))
                     {
-                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1].ToString();
+                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1];
                     }
 
                     else if (uri.Contains("tormenex-th://") && uri.Contains("DolfinAppRedirect") && uri.Contains("fail"))
                     {
-                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1].ToString();
+                        authArgsUrl = Constants.DolfinAppUrl + "?" + getargs[1];
                     }
 
                 }

@@ -57,7 +57,7 @@ namespace SyviTor.Droid
         protected Android.Locations.Location mCurrentLocation;
         protected bool shouldAskPermissions()
         {
-            return (int)Build.VERSION.SdkInt > 22;
+            return Build.VERSION.SdkInt > BuildVersionCodes.LollipopMr1;
         }
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -73,7 +73,7 @@ namespace SyviTor.Droid
                 intentFilter.AddAction("android.net.wifi.WIFI_STATE_CHANGED");
                 locationManager = (LocationManager)GetSystemService(Context.LocationService);
                 var c = PackageManager.GetPackageInfo("com.welvanix.syvitor", 0);
-                App.AppVersion = c.VersionName.ToString();
+                App.AppVersion = c.VersionName;
                 var prefss = PreferenceManager.GetDefaultSharedPreferences(this);
                 bool isShowPopUp = prefss.GetBoolean("isShowPushPopUp", false);
                 if (!isShowPopUp)
@@ -84,8 +84,8 @@ namespace SyviTor.Droid
                 enableGPSAutoMatically();
                 FormsAppCompatActivity.TabLayoutResource = Resource.Layout.tabs;
                 FormsAppCompatActivity.ToolbarResource = Resource.Layout.toolbar;
-                App.ScreenWidth = (int)Resources.DisplayMetrics.WidthPixels;
-                App.ScreenHeight = (int)Resources.DisplayMetrics.HeightPixels;
+                App.ScreenWidth = Resources.DisplayMetrics.WidthPixels;
+                App.ScreenHeight = Resources.DisplayMetrics.HeightPixels;
                 var newUiOptions = SystemUiFlags.HideNavigation | SystemUiFlags.LayoutHideNavigation;
                 SubscribeForAction();
                 SubscribeForRating();
@@ -156,7 +156,7 @@ namespace SyviTor.Droid
             {
                Manifest.Permission.PostNotifications
             };
-            if ((int)Build.VERSION.SdkInt < 33)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
                 return;
             if (CheckSelfPermission(Manifest.Permission.PostNotifications) != Permission.Granted)
             {
@@ -383,7 +383,7 @@ namespace SyviTor.Droid
                 {
                     Intent i = new Intent(Forms.Context, typeof(MainActivity));
                     PendingIntent pi;
-                    if ((int)Build.VERSION.SdkInt >= 23)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                     {
                         pi = PendingIntent.GetActivity(Forms.Context, 0, i, PendingIntentFlags.Immutable);
                     }

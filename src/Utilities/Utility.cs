@@ -47,9 +47,9 @@ namespace SyviTor.Utilities
                 var formatUrl = string.Format(Constants.ForceUpdateUrl, platform);
                 var reponseString = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(formatUrl);
 
-                if (reponseString != null && Convert.ToString(reponseString) != "")
+                if (reponseString != null && reponseString != "")
                 {
-                    OsVersion osVersion = JsonConvert.DeserializeObject<OsVersion>(reponseString.ToString());
+                    OsVersion osVersion = JsonConvert.DeserializeObject<OsVersion>(reponseString);
                     if (version < Convert.ToDouble(osVersion?.Version))
                     {
                         isAvailable = true;
@@ -172,7 +172,7 @@ namespace SyviTor.Utilities
 
             if (cookieManager.HasCookies)
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                 {
                     cookieManager.RemoveAllCookies(null);
                 }

@@ -74,7 +74,7 @@ namespace Android.OS
         public override string ToString() => string.Join(", ", Values.Select(v => $"{v.Key}={v.Value}"));
     }
 
-    public enum BuildVersionCodes { M = 23, O = 26, Tiramisu = 33 }
+    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, O = 26, Tiramisu = 33 }
 
     public static class Build
     {

@@ -60,7 +60,7 @@ namespace SyviTor.Droid.CustomRenderer
                 {
                     webView = new Android.Webkit.WebView(contextAndroid);
                     webView.Settings.JavaScriptEnabled = true;
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
                     { webView.SetLayerType(Android.Views.LayerType.Hardware, null); }
                     else { webView.SetLayerType(Android.Views.LayerType.Software, null); }
                     webView.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
@@ -104,8 +104,7 @@ namespace SyviTor.Droid.CustomRenderer
                 if (e.OldElement != null)
                 {
                     Control.RemoveJavascriptInterface("jsBridge");
-                    var hybridWebView = e.OldElement as HybridWebView;
-                    hybridWebView.Cleanup();
+                    e.OldElement.Cleanup();
                 }
 
                 if (e.NewElement != null)
@@ -167,7 +166,7 @@ namespace SyviTor.Droid.CustomRenderer
             Intent chooserIntent = Intent.CreateChooser(i, "Choose File");
             chooserIntent.PutExtra(Intent.ExtraInitialIntents, new Android.OS.IParcelable[] { captureIntent });
 
-            ((Activity)(MainActivity)contextAndroid).StartActivityForResult(Intent.CreateChooser(chooserIntent, "Image Browser"), FILECHOOSER_RESULTCODE);
+            ((MainActivity)contextAndroid).StartActivityForResult(Intent.CreateChooser(chooserIntent, "Image Browser"), FILECHOOSER_RESULTCODE);
         }
 
         private void CallNativeMethod(object eventType)

@@ -20,7 +20,7 @@ namespace SyviTor.Droid.Utility
         }
         public bool isVersionBelowAndroidM()
         {
-            return (int)Android.OS.Build.VERSION.SdkInt < (int)Android.OS.BuildVersionCodes.M;
+            return Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.M;
         }
     }
 }

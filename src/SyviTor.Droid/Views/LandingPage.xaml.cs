@@ -492,7 +492,7 @@ namespace SyviTor.Views
             {
                 MessagingCenter.Subscribe<string>(this, "ShowOffLineScreen", (flag) =>
                  {
-                     if (flag.ToString() == "Y")
+                     if (flag == "Y")
                      {
                          App.isOfflineMode = true;
                          isOnline = false;
@@ -502,7 +502,7 @@ namespace SyviTor.Views
                          vm.IsLaunching = false;
                      }
                      else
-                     if (flag.ToString() == "N")
+                     if (flag == "N")
                      {
                          isOnline = true;
                          Device.BeginInvokeOnMainThread(() =>
@@ -514,7 +514,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "ShowOffLineMenuScreen", (flag) =>
                 {
-                    if (flag.ToString() == "Y")
+                    if (flag == "Y")
                     {
                         App.isOfflineMode = true;
                         isOnline = false;
@@ -525,7 +525,7 @@ namespace SyviTor.Views
                         BindingContext = vm;
                     }
                     else
-                    if (flag.ToString() == "N")
+                    if (flag == "N")
                     {
                         isOnline = true;
                         Device.BeginInvokeOnMainThread(() =>
@@ -537,7 +537,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "ShowWebView", (message) =>
                        {
-                           if (message.ToString() == "true")
+                           if (message == "true")
                            {
                                vm.IsLaunching = false;
                                Device.BeginInvokeOnMainThread(() =>
@@ -554,7 +554,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "IsSignedOut", (flag) =>
                 {
-                    if (flag.ToString() == "Y")
+                    if (flag == "Y")
                     {
                         SignOut();
                     }
@@ -562,7 +562,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "IsMenuSelected", (flag) =>
                 {
-                    if (flag.ToString() == "Y")
+                    if (flag == "Y")
                     {
                         vm.IsCartDataVisible = true;
                         vm.MenuIcon = "menu_active.png";
@@ -581,7 +581,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "IsDealsSelected", (flag) =>
                 {
-                    if (flag.ToString() == "Y")
+                    if (flag == "Y")
                     {
                         vm.IsCartDataVisible = true;
                         vm.MenuIcon = "menu_normal.png";
@@ -600,7 +600,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "IsCartSelected", (flag) =>
                 {
-                    if (flag.ToString() == "Y")
+                    if (flag == "Y")
                     {
                         CartSelected();
                     }
@@ -608,7 +608,7 @@ namespace SyviTor.Views
 
                 MessagingCenter.Subscribe<string>(this, "IsStoreSelection", (flag) =>
                       {
-                          if (flag.ToString() == "Y")
+                          if (flag == "Y")
                           {
                               vm.IsCartDataVisible = true;
                               BindingContext = vm;

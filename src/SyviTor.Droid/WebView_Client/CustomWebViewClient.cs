@@ -33,7 +33,7 @@ namespace SyviTor.Droid.CustomRenderer
 
             }
             App.isBackPressed = false;
-            if (url.ToString().ToLower().Contains("/menu/promotions"))
+            if (url.ToLower().Contains("/menu/promotions"))
             {
                 MessagingCenter.Send<string>("Y", "IsMenuSelected");
             }
@@ -50,7 +50,7 @@ namespace SyviTor.Droid.CustomRenderer
         {
             try
             {
-                if (Url.ToString().ToLower().Contains("youtube") && Url.ToString().ToLower().Contains("tormenex") && !Url.ToString().ToLower().Contains("oauth") && !Url.ToString().ToLower().Contains("twitter"))
+                if (Url.ToLower().Contains("youtube") && Url.ToLower().Contains("tormenex") && !Url.ToLower().Contains("oauth") && !Url.ToLower().Contains("twitter"))
                 {
                     if (App.IsYoutubeAvailable)
                     {
@@ -64,7 +64,7 @@ namespace SyviTor.Droid.CustomRenderer
                     }
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("facebook") && !Url.ToString().ToLower().Contains("share") && !Url.ToString().ToLower().Contains("oauth"))
+                else if (Url.ToLower().Contains("facebook") && !Url.ToLower().Contains("share") && !Url.ToLower().Contains("oauth"))
                 {
                     if (App.IsFacebookAvailable)
                     {
@@ -78,7 +78,7 @@ namespace SyviTor.Droid.CustomRenderer
                     }
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("instagram"))
+                else if (Url.ToLower().Contains("instagram"))
                 {
                     if (App.IsInstagramAvailable)
                     {
@@ -92,42 +92,42 @@ namespace SyviTor.Droid.CustomRenderer
                     }
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("restaurants.example"))
+                else if (Url.ToLower().Contains("restaurants.example"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Constants.FindTORMENEXUrl));
                     contextAndroid.StartActivity(intent);
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("https://s.guestsurvey.example/index.aspx"))
+                else if (Url.ToLower().Contains("https://s.guestsurvey.example/index.aspx"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Constants.SurveyUrl));
                     contextAndroid.StartActivity(intent);
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("play.google.com"))
+                else if (Url.ToLower().Contains("play.google.com"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Constants.GoogleAppLinkUrl));
                     contextAndroid.StartActivity(intent);
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("itunes.apple.com"))
+                else if (Url.ToLower().Contains("itunes.apple.com"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Constants.IphoneAppLinkUrl));
                     contextAndroid.StartActivity(intent);
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("feedback"))
+                else if (Url.ToLower().Contains("feedback"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Constants.EnquiryTypeUrl));
                     contextAndroid.StartActivity(intent);
                     return true;//used to Stop web navigation
                 }
-                else if (Url.ToString().ToLower().Contains("pay.airpay.in.th"))
+                else if (Url.ToLower().Contains("pay.airpay.in.th"))
                 {
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetData(Android.Net.Uri.Parse(Url));
