@@ -175,7 +175,6 @@ namespace SyviTor
                 }
                 var landingPage = (((MainPage as NavigationPage).CurrentPage) as LandingPage);
                 var webVw = landingPage.webVw;
-                var mainPageViewModel = landingPage.BindingContext as ViewModels.MainPageViewModel;
 
                 if (isNewWebViewControl)
                 {

@@ -25,9 +25,7 @@ namespace SyviTor.DAL
 		{
 			List<MenuList> fetchedmenuList = App.DAUtil.GetAllMenus();
 			if (fetchedmenuList != null && fetchedmenuList.Count > 0){
-				var itm = fetchedmenuList[0].MenuItems;
-				HamburgerItemDetails menu = JsonConvert.DeserializeObject<HamburgerItemDetails>(itm);
-				return menu;
+				return JsonConvert.DeserializeObject<HamburgerItemDetails>(fetchedmenuList[0].MenuItems);
 			}
 			return null;
 		}

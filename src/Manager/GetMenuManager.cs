@@ -24,8 +24,7 @@ namespace SyviTor.Manager
             var response = String.Empty;
             try
             {
-                var request = await _dataService.GetAsync(new Uri(url));
-                response = request;
+                response = await _dataService.GetAsync(new Uri(url));
                 if (response != null || !string.IsNullOrEmpty(response))
                 {
                     return response;
@@ -45,8 +44,7 @@ namespace SyviTor.Manager
             var response = String.Empty;
             try
             {
-                var request = await _dataService.GetAsync(new Uri(Constants.ServiceBaseUrl));
-                response = request;
+                response = await _dataService.GetAsync(new Uri(Constants.ServiceBaseUrl));
                 return null;
             }
             catch (Exception ex)

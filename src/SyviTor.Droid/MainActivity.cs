@@ -86,7 +86,6 @@ namespace SyviTor.Droid
                 FormsAppCompatActivity.ToolbarResource = Resource.Layout.toolbar;
                 App.ScreenWidth = Resources.DisplayMetrics.WidthPixels;
                 App.ScreenHeight = Resources.DisplayMetrics.HeightPixels;
-                var newUiOptions = SystemUiFlags.HideNavigation | SystemUiFlags.LayoutHideNavigation;
                 SubscribeForAction();
                 SubscribeForRating();
                 base.OnCreate(savedInstanceState);
@@ -343,7 +342,6 @@ namespace SyviTor.Droid
                 {
                     string title = "Location Permission";
                     string message = "To use this plugin the  permission is required.Please turn on location.";
-                    string button1 = "OK";
                     AlertDialog.Builder alert = new AlertDialog.Builder(this);
                     AlertDialog alert1 = alert.Create();
                     alert1.SetTitle(title);
@@ -416,8 +414,7 @@ namespace SyviTor.Droid
                 locationRequest.SetFastestInterval(5 * 1000);
                 LocationSettingsRequest.Builder builder = new LocationSettingsRequest.Builder().AddLocationRequest(locationRequest);
                 builder.SetAlwaysShow(true);
-                var result = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build());
-                var locationSettingsResult = result;
+                var locationSettingsResult = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build());
                 await HandleResult(locationSettingsResult);
             }
 

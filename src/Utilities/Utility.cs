@@ -81,8 +81,7 @@ namespace SyviTor.Utilities
                 };
 
                 string jsonInString = Newtonsoft.Json.JsonConvert.SerializeObject(d);
-                byte[] uStringBytes = System.Text.Encoding.UTF8.GetBytes(jsonInString);
-                return uStringBytes;
+                return System.Text.Encoding.UTF8.GetBytes(jsonInString);
             }
             catch (Exception ex)
             {
@@ -166,7 +165,6 @@ namespace SyviTor.Utilities
         /// <param name="contextAndroid"></param>
         public static void DeleteAllAndroidCookies(string strUri, Context contextAndroid)
         {
-            var cookieContainer = new CookieContainer();
             var cookieManager = CookieManager.Instance;
             string strCookie = cookieManager.GetCookie(strUri);
 
@@ -217,8 +215,7 @@ namespace SyviTor.Utilities
         {
             try
             {
-                var visitFlag = App.DAUtil.GetNotificationPermission();
-                return visitFlag;
+                return App.DAUtil.GetNotificationPermission();
             }
             catch
             {

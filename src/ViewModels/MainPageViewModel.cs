@@ -706,8 +706,7 @@ namespace SyviTor.ViewModels
         /// <returns></returns>
         public UserData GetUserDetails()
         {
-            var user = repository.FetchUserDetails();
-            return user;
+            return repository.FetchUserDetails();
         }
         /// <summary>
         /// Clears the user info from db

@@ -203,8 +203,7 @@ namespace SyviTor.Droid
         {
             Android.Util.DisplayMetrics metrics = r.DisplayMetrics;
             float lDensity = metrics.Density;
-            float imageFactor = lDensity / DEVICE_STANDARD_DENSITY;
-            return imageFactor;
+            return lDensity / DEVICE_STANDARD_DENSITY;
         }
 
     }

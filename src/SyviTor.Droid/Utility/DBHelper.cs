@@ -17,8 +17,7 @@ namespace SyviTor.Droid.Utility
             {
                 File.Create(path);
             }
-            var conn = new SQLite.SQLiteConnection(path, storeDateTimeAsTicks: true);
-            return conn;
+            return new SQLite.SQLiteConnection(path, storeDateTimeAsTicks: true);
         }
     }
 }

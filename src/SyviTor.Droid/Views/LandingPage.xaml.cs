@@ -470,7 +470,6 @@ namespace SyviTor.Views
         {
             try
             {
-                var value = App.IsAuth;
                 App.IsAuth = true;
                 UserData user = new UserData();
                 user.Name = name;
