@@ -447,10 +447,10 @@ namespace SyviTor.CustomControls
 
         public void CallWebViewNativeMethod(string url)// Calling Native Method to Display Content in TopWebView
         {
-            LandingPage lp = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
+            LandingPage landingPage = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
             if (url.ToLower().Contains("http"))
             {
-                lp.webVw.CallNativeMethod(url);
+                landingPage.webVw.CallNativeMethod(url);
                 return;
             }
 
@@ -462,16 +462,16 @@ namespace SyviTor.CustomControls
                 url = string.Format($"{url}/{"?appurl="}{base64}");
             }
 
-            lp.webVw.CallNativeMethod($"{CommonHelper.Constants.LandingPageUrl}{url}");
+            landingPage.webVw.CallNativeMethod($"{CommonHelper.Constants.LandingPageUrl}{url}");
             if (url.Contains(CommonHelper.Constants.SignOutUrl))
             {
-                lp.webVw.CallNativeMethod("ClearCache");
+                landingPage.webVw.CallNativeMethod("ClearCache");
             }
         }
         public void ClearCache()
         {
-            LandingPage lp = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
-            lp.webVw.CallNativeMethod("ClearCache");
+            LandingPage landingPage = (Application.Current.MainPage as NavigationPage).CurrentPage as LandingPage;
+            landingPage.webVw.CallNativeMethod("ClearCache");
            
         }
         #endregion

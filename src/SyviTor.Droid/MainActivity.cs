@@ -72,10 +72,10 @@ namespace SyviTor.Droid
                 intentFilter.AddAction(ConnectivityManager.ConnectivityAction);
                 intentFilter.AddAction("android.net.wifi.WIFI_STATE_CHANGED");
                 locationManager = (LocationManager)GetSystemService(Context.LocationService);
-                var c = PackageManager.GetPackageInfo("com.welvanix.syvitor", 0);
-                App.AppVersion = c.VersionName;
-                var prefss = PreferenceManager.GetDefaultSharedPreferences(this);
-                bool isShowPopUp = prefss.GetBoolean("isShowPushPopUp", false);
+                var packageInfo = PackageManager.GetPackageInfo("com.welvanix.syvitor", 0);
+                App.AppVersion = packageInfo.VersionName;
+                var preferences = PreferenceManager.GetDefaultSharedPreferences(this);
+                bool isShowPopUp = preferences.GetBoolean("isShowPushPopUp", false);
                 if (!isShowPopUp)
                 {
                     showPermissionPopUpForPushNotification();
@@ -285,8 +285,8 @@ namespace SyviTor.Droid
                         if (query.Contains("/Redirection/VerifyEmail?"))
                         {
                             var verificationQueryString = query.Replace("link=", "").Trim();
-                            var verificationQuerStringArr = verificationQueryString.Split("&");
-                            var outString = verificationQuerStringArr[0] + "&" + verificationQuerStringArr[1];
+                            var verificationQueryStringArr = verificationQueryString.Split("&");
+                            var outString = verificationQueryStringArr[0] + "&" + verificationQueryStringArr[1];
 
                             url = outString;
                         }

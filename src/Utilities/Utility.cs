@@ -45,11 +45,11 @@ namespace SyviTor.Utilities
                 double version = 0;
                 version = Convert.ToDouble(App.AppVersion);
                 var formatUrl = string.Format(Constants.ForceUpdateUrl, platform);
-                var reponseString = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(formatUrl);
+                var responseString = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(formatUrl);
 
-                if (reponseString != null && reponseString != "")
+                if (responseString != null && responseString != "")
                 {
-                    OsVersion osVersion = JsonConvert.DeserializeObject<OsVersion>(reponseString);
+                    OsVersion osVersion = JsonConvert.DeserializeObject<OsVersion>(responseString);
                     if (version < Convert.ToDouble(osVersion?.Version))
                     {
                         isAvailable = true;
@@ -72,7 +72,7 @@ namespace SyviTor.Utilities
         {
             try
             {
-                DeviceData d = new DeviceData()
+                DeviceData deviceData = new DeviceData()
                 {
                     DeviceId = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId),
                     DeviceType = "Android",
@@ -80,7 +80,7 @@ namespace SyviTor.Utilities
                     AppVersion = App.AppVersion
                 };
 
-                string jsonInString = Newtonsoft.Json.JsonConvert.SerializeObject(d);
+                string jsonInString = Newtonsoft.Json.JsonConvert.SerializeObject(deviceData);
                 return System.Text.Encoding.UTF8.GetBytes(jsonInString);
             }
             catch (Exception ex)
@@ -271,14 +271,14 @@ namespace SyviTor.Utilities
         /// <param name="pnType"></param>
         /// <param name="returnUrl"></param>
         /// <param name="multicastId"></param>
-        /// <param name="deelinkParam"></param>
+        /// <param name="deeplinkParam"></param>
         /// <returns></returns>
-        public static string CreateNavigationUrl(string pnType = "", string returnUrl = "", string multicastId = "", string deelinkParam = "")
+        public static string CreateNavigationUrl(string pnType = "", string returnUrl = "", string multicastId = "", string deeplinkParam = "")
         {
             string url = string.Empty;
-            if (!string.IsNullOrWhiteSpace(deelinkParam))
+            if (!string.IsNullOrWhiteSpace(deeplinkParam))
             {
-                url = String.Format("{0}/{1}{2}{3}{4}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Convert.ToBase64String(Utility.getDeviceInfo()), "&" + deelinkParam);
+                url = String.Format("{0}/{1}{2}{3}{4}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Convert.ToBase64String(Utility.getDeviceInfo()), "&" + deeplinkParam);
             }
             else
             {

@@ -192,10 +192,10 @@ namespace SyviTor.Views
                             break;
 
                         case "DealsRedirection":
-                                JProperty dealsRedirectonFlag = jObject.Property("value");
-                                if (dealsRedirectonFlag != null)
+                                JProperty dealsRedirectionFlag = jObject.Property("value");
+                                if (dealsRedirectionFlag != null)
                                 {
-                                    string redirectToDeal = (string)dealsRedirectonFlag.Value;
+                                    string redirectToDeal = (string)dealsRedirectionFlag.Value;
                                     if (!string.IsNullOrEmpty(redirectToDeal) && redirectToDeal == "deals")
                                     {
                                         vm.MenuIcon = "menu_normal.png";
@@ -358,8 +358,8 @@ namespace SyviTor.Views
                                 {
                                     var urlArray = urlToSignIn.Split(';');
                                     string url = urlArray[0];
-                                    string priacy = urlArray[1];
-                                    if (priacy.Equals("true"))
+                                    string privacy = urlArray[1];
+                                    if (privacy.Equals("true"))
                                     {
                                         if (IsWebUrl(url))
                                         {
@@ -660,7 +660,7 @@ namespace SyviTor.Views
         {
             try
             {
-                string js = "";
+                string url = "";
                 if (App.stack_NavStack.Count == 1||Convert.ToString(App.stack_NavStack.Peek()).Contains("menu/promotions") || Convert.ToString(App.stack_NavStack.Peek()).ToLower().Contains("login"))
                 {
                     App.count++;                 
@@ -680,8 +680,8 @@ namespace SyviTor.Views
                 if (Convert.ToString(App.stack_NavStack.Peek()).Contains("submit-order"))
                 {
                     App.stack_NavStack.Clear();
-                    js = Constants.PromotionUrl;
-                    hybridWebView.CallNativeMethod(js);
+                    url = Constants.PromotionUrl;
+                    hybridWebView.CallNativeMethod(url);
                     App.isBackPressed = false;
                     return true;
                 }
@@ -697,7 +697,7 @@ namespace SyviTor.Views
                     vm.MenuLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.DealsLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.AccountLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
-                    js = Convert.ToString(App.stack_NavStack.Peek());
+                    url = Convert.ToString(App.stack_NavStack.Peek());
                 }
                 else if (Convert.ToString(App.stack_NavStack.Peek()).Equals(Constants.MyAccountUrl))
                 {
@@ -710,7 +710,7 @@ namespace SyviTor.Views
                     vm.CartFooterLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.DealsLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.AccountLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldBlack"];
-                    js = Convert.ToString(App.stack_NavStack.Peek());
+                    url = Convert.ToString(App.stack_NavStack.Peek());
                 }
                 else if (Convert.ToString(App.stack_NavStack.Peek()).Contains("Rewards"))
                 {
@@ -723,7 +723,7 @@ namespace SyviTor.Views
                     vm.CartFooterLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.DealsLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldBlack"];
                     vm.AccountLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
-                    js = Convert.ToString(App.stack_NavStack.Peek());
+                    url = Convert.ToString(App.stack_NavStack.Peek());
                 }
                 else
                 {
@@ -736,10 +736,10 @@ namespace SyviTor.Views
                     vm.CartFooterLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.DealsLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
                     vm.AccountLblStyle = (Style)Application.Current.Resources["FontFooterLabelBoldGrey"];
-                    js = Convert.ToString(App.stack_NavStack.Peek());
+                    url = Convert.ToString(App.stack_NavStack.Peek());
                 }
                 BindingContext = vm;
-                hybridWebView.CallNativeMethod(js);
+                hybridWebView.CallNativeMethod(url);
                 return true;
             }
             catch (Exception ex)
