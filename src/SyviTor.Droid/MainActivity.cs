@@ -207,7 +207,7 @@ namespace SyviTor.Droid
 
         public void RateApp()
         {
-            string playStoreUrl = "market://details?id=" + this?.PackageName;
+            string playStoreUrl = "market://details?id=" + PackageName;
             var alert = new AlertDialog.Builder(this).Create();
             var viewInflated = LayoutInflater.From(this).Inflate(Resource.Layout.dialog_rating, null);
             var ratingBar = viewInflated.FindViewById<RatingBar>(Resource.Id.ratingbar);

@@ -162,7 +162,7 @@ namespace SyviTor.ViewModels
         {
             get
             {
-                return isOffLine; ;
+                return isOffLine;
             }
             set
             {
@@ -176,7 +176,7 @@ namespace SyviTor.ViewModels
         {
             get
             {
-                return isBadgeCartIconVisible; ;
+                return isBadgeCartIconVisible;
             }
             set
             {
@@ -189,7 +189,7 @@ namespace SyviTor.ViewModels
         {
             get
             {
-                return isOfflineMenu; ;
+                return isOfflineMenu;
             }
             set
             {
