@@ -54,7 +54,6 @@ namespace SyviTor
 
         public static bool IsFromDynamicLink;
         public static bool IsFromRLP;
-        bool IsfromRLP;
 
         public App(bool isFromPushNotification)
         {
@@ -133,7 +132,7 @@ namespace SyviTor
         {
             try
             {
-                IsfromRLP = true;
+                IsFromRLP = true;
                 string authArgsUrl = string.Empty;
                 var getargs = uri.Split('?');
                 if (uri.Contains("MPayInApp"))
