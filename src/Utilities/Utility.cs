@@ -47,7 +47,7 @@ namespace SyviTor.Utilities
                 var formatUrl = string.Format(Constants.ForceUpdateUrl, platform);
                 var responseString = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(formatUrl);
 
-                if (responseString != null && responseString != "")
+                if (!string.IsNullOrEmpty(responseString))
                 {
                     OsVersion osVersion = JsonConvert.DeserializeObject<OsVersion>(responseString);
                     if (version < Convert.ToDouble(osVersion?.Version))
