@@ -8,7 +8,7 @@ namespace SyviTor.CustomControls
         public static readonly BindableProperty UriProperty = BindableProperty.Create(
             propertyName: "Uri",
             returnType: typeof(string),
-            declaringType: typeof(HybridWebView),
+            declaringType: typeof(CustomWebView),
             defaultValue: default(string));
 
         public string Uri

@@ -392,6 +392,12 @@ namespace SyviTor.CustomControls
 
         private void AddHopeTapped(object sender, EventArgs e)
         {
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                return;
+            }
             if (!string.IsNullOrEmpty(CommonHelper.Constants.AddHopeUrl))
             {
                 this.TranslateTo(App.ScreenWidth, this.TranslationY, 250, null);
@@ -457,7 +463,7 @@ namespace SyviTor.CustomControls
             if (url.Contains(CommonHelper.Constants.SignOutUrl))
             {
                 var valueBytes = Utility.getDeviceInfo();
-                string base64 = System.Convert.ToBase64String(valueBytes);
+                string base64 = Uri.EscapeDataString(System.Convert.ToBase64String(valueBytes));
 
                 url = string.Format($"{url}/{"?appurl="}{base64}");
             }

@@ -101,8 +101,7 @@ namespace SyviTor.Droid
                 App.IsAmazonPayAppAvailable = IsAppInstalled("in.amazon.mShop.android.shopping");
                 App.IsPaymentGatewayAppAvailable = IsAppInstalled("jp.naver.line.android");
                 App.IsDolfinPaymentGatewayAppAvailable = IsAppInstalled("com.cjdfintech.wallet");
-                NetworkReceiver receiver = new NetworkReceiver();
-                RegisterReceiver(receiver, new IntentFilter(ConnectivityManager.ConnectivityAction));
+                RegisterReceiver(broadcastReceiver, new IntentFilter(ConnectivityManager.ConnectivityAction));
                 if (Intent.Extras != null)
                 {
                     foreach (var key in Intent.Extras.KeySet())
@@ -416,6 +415,7 @@ namespace SyviTor.Droid
                 builder.SetAlwaysShow(true);
                 var locationSettingsResult = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build());
                 await HandleResult(locationSettingsResult);
+                googleApiClient.Disconnect();
             }
 
         }
@@ -497,6 +497,7 @@ namespace SyviTor.Droid
         protected override void OnDestroy()
         {
             locationManager.RemoveUpdates(this);
+            UnregisterReceiver(broadcastReceiver);
             base.OnDestroy();
         }
 

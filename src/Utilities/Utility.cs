@@ -278,11 +278,11 @@ namespace SyviTor.Utilities
             string url = string.Empty;
             if (!string.IsNullOrWhiteSpace(deeplinkParam))
             {
-                url = String.Format("{0}/{1}{2}{3}{4}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Convert.ToBase64String(Utility.getDeviceInfo()), "&" + deeplinkParam);
+                url = String.Format("{0}/{1}{2}{3}{4}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Uri.EscapeDataString(Convert.ToBase64String(Utility.getDeviceInfo())), "&" + deeplinkParam);
             }
             else
             {
-                url = String.Format("{0}/{1}{2}{3}{4}{5}{6}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Convert.ToBase64String(Utility.getDeviceInfo()), "&" + Constants.PnType + "=" + pnType, "&" + Constants.ReturnUrl + "=" + returnUrl, "&" + Constants.MulticastId + "=" + multicastId);
+                url = String.Format("{0}/{1}{2}{3}{4}{5}{6}", Constants.LandingPageUrl, Constants.PushNotificationRedirect, "?appurl=", Uri.EscapeDataString(Convert.ToBase64String(Utility.getDeviceInfo())), "&" + Constants.PnType + "=" + Uri.EscapeDataString(pnType), "&" + Constants.ReturnUrl + "=" + Uri.EscapeDataString(returnUrl), "&" + Constants.MulticastId + "=" + Uri.EscapeDataString(multicastId));
             }
             return url;
         }

@@ -134,7 +134,7 @@ namespace SyviTor.ViewModels
             try
             {
                 byte[] deviceInfo = Utility.getDeviceInfo();
-                App.LinkBaseUrl = String.Format("{0}/{1}{2}", Constants.LandingPageUrl, (Constants.NavigateToMobileApp + "?appurl="), Convert.ToBase64String(deviceInfo));
+                App.LinkBaseUrl = String.Format("{0}/{1}{2}", Constants.LandingPageUrl, (Constants.NavigateToMobileApp + "?appurl="), Uri.EscapeDataString(Convert.ToBase64String(deviceInfo)));
             }
             catch (Exception ex)
             {

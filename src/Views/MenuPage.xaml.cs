@@ -510,7 +510,7 @@ namespace SyviTor.Views
             {
                 if (url.Contains(Constants.SignOutUrl))
                 {
-                    url = $"{url}/?appurl={Convert.ToBase64String(Utility.getDeviceInfo())}";
+                    url = $"{url}/?appurl={Uri.EscapeDataString(Convert.ToBase64String(Utility.getDeviceInfo()))}";
                 }
                 landingpage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
                 if (url.Contains(Constants.SignOutUrl))

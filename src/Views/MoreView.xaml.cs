@@ -565,7 +565,7 @@ namespace SyviTor.Views
                 if (url.Contains(CommonHelper.Constants.SignOutUrl))
                 {
                     byte[] val = Utility.getDeviceInfo();
-                    url = string.Format($"{url}/?appurl={Convert.ToBase64String(val)}");
+                    url = string.Format($"{url}/?appurl={Uri.EscapeDataString(Convert.ToBase64String(val))}");
                 }
                 landingpage.webVw.CallNativeMethod(string.Format($"{CommonHelper.Constants.LandingPageUrl}{url}"));
                 if (url.Contains(CommonHelper.Constants.SignOutUrl))

@@ -265,6 +265,7 @@ namespace Android.Content
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Android.Phone.RegisterReceiver(receiver, filter, this);
+        public void UnregisterReceiver(BroadcastReceiver receiver) => Android.Phone.UnregisterReceiver(receiver);
 
         public PM.Permission CheckSelfPermission(string permission) => Android.Phone.CheckPermission(permission);
     }

@@ -125,6 +125,8 @@ namespace Android
             return null;
         }
 
+        public static void UnregisterReceiver(Android.Content.BroadcastReceiver receiver) => receivers.RemoveAll(r => r.Receiver == receiver);
+
         public static Android.Content.PM.Permission CheckPermission(string permission)
             => Permissions.TryGetValue(permission, out var granted) && granted ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
 

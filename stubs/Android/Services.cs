@@ -83,6 +83,7 @@ namespace Android.Gms.Common.Apis
         }
 
         public void Connect() { }
+        public void Disconnect() { }
 
         public class Builder : Java.Lang.Object
         {

@@ -19,7 +19,7 @@ namespace SyviTor.Tests
             var load = Harness.Lines(output, "webview").Single(l => l.Contains("NavigateToMobileApp"));
             Assert.StartsWith($"[webview] load {Constants.LandingPageUrl}/NavigateToMobileApp?appurl=", load);
             Assert.EndsWith(" AuthorizationToken=", load);
-            var device = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(load.Split("appurl=")[1].Split(' ')[0])));
+            var device = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(load.Split("appurl=")[1].Split(' ')[0]))));
             Assert.Equal((Android.Phone.DeviceId, "Android", "1.4"), ((string)device["DeviceId"], (string)device["DeviceType"], (string)device["AppVersion"]));
             Assert.Contains("[webview] script function invokeCSharpAction(data){jsBridge.invokeAction(data);}", output);
             Assert.Contains("[dialog]  | Allow notifications to send you order status, offers and discounts | OK, Don't Allow", output);

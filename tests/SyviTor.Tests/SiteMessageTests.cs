@@ -110,6 +110,16 @@ namespace SyviTor.Tests
         }
 
         [Fact]
+        public void AMessageThatCannotBeCarriedOutIsLogged()
+        {
+            var output = Harness.Phone(Harness.NewHome(), "install com.cjdfintech.wallet", "launch", "js {\"value\":\"deals\"}",
+                Js("DolfinInAppPaymentURL", "\"open.dolfinwallet://cjdfintech.com:pay\""));
+            Assert.Empty(Harness.Lines(output, "open"));
+            Assert.Contains("[crashlytics] Java.Lang.Throwable: System.NullReferenceException", output);
+            Assert.Contains("[crashlytics] Java.Lang.Throwable: System.UriFormatException", output);
+        }
+
+        [Fact]
         public void SignInBannerOpensTheBrowserOrTheSitePage()
         {
             var output = Harness.Phone(Harness.NewHome(), "launch", Js("isMySignInBannerClick", "\"https://promo.example/signin;true\""), Js("isMySignInBannerClick", "\"/account/login;false\""));

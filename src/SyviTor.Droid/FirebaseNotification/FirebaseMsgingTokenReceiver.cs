@@ -102,9 +102,9 @@ namespace SyviTor.Droid
                 }
                 SendNotification();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                SyviTor.Utilities.Utility.LogErrorDetails(ex);
             }
         }
         private void SendNotification()
@@ -117,8 +117,10 @@ namespace SyviTor.Droid
                 {
                     BitmapFactory.Options options = new BitmapFactory.Options();
                     options.InJustDecodeBounds = false;
-                    bitmap = BitmapFactory.DecodeStream(new URL(App.NotificationData.ImageUrl).OpenStream(), null, options);
-                    ImageBitmap = BitmapFactory.DecodeStream(new URL(App.NotificationData.LargeImageUrl).OpenStream(), null, options);
+                    using (var imageStream = new URL(App.NotificationData.ImageUrl).OpenStream())
+                        bitmap = BitmapFactory.DecodeStream(imageStream, null, options);
+                    using (var largeImageStream = new URL(App.NotificationData.LargeImageUrl).OpenStream())
+                        ImageBitmap = BitmapFactory.DecodeStream(largeImageStream, null, options);
                 }
                 else
                 {

@@ -37,7 +37,7 @@ namespace SyviTor.Droid.CustomRenderer
     {
         const string JavaScriptFunction = "function invokeCSharpAction(data){jsBridge.invokeAction(data);}";
         Android.Webkit.WebView webView;
-        int count;
+        int count { get { return App.count; } set { App.count = value; } }
         bool hide;
         bool show;
         private bool isNavBarNeedToShow = true;
@@ -81,7 +81,7 @@ namespace SyviTor.Droid.CustomRenderer
                     webView.Settings.SetGeolocationEnabled(true);
                     webView.Settings.SetSupportZoom(false);
                     webView.Settings.SetAppCachePath(
-                         "/data/data/" + Context.CacheDir.Path + "/cache");
+                         Context.CacheDir.Path);
                     webView.OverScrollMode = OverScrollMode.Never;
 
                     string userAgent = webView.Settings.UserAgentString;
@@ -119,7 +119,7 @@ namespace SyviTor.Droid.CustomRenderer
             }
             catch (System.Exception ex)
             {
-
+                SyviTor.Utilities.Utility.LogErrorDetails(ex);
             }
         }
 

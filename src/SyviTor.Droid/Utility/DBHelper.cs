@@ -15,7 +15,7 @@ namespace SyviTor.Droid.Utility
             var path = Path.Combine(documentsPath, sqliteFilename);
             if (!File.Exists(path))
             {
-                File.Create(path);
+                File.Create(path).Dispose();
             }
             return new SQLite.SQLiteConnection(path, storeDateTimeAsTicks: true);
         }

@@ -382,8 +382,9 @@ namespace SyviTor.Views
 
                 }
 
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Utility.LogErrorDetails(ex);
                 }
             });
 
@@ -420,7 +421,7 @@ namespace SyviTor.Views
             }
         }
 
-        public void OpenDolfinApp(string url)
+        public async void OpenDolfinApp(string url)
         {
             try
             {
@@ -429,7 +430,7 @@ namespace SyviTor.Views
 
                     if (App.IsDolfinPaymentGatewayAppAvailable)
                     {
-                        Xamarin.Essentials.Launcher.OpenAsync(new Uri(url));
+                        await Xamarin.Essentials.Launcher.OpenAsync(new Uri(url));
                     }
                     else
                     {
@@ -441,10 +442,9 @@ namespace SyviTor.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-           
+                Utility.LogErrorDetails(ex);
             }
         }
         #endregion Constructor
