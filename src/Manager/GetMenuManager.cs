@@ -25,7 +25,7 @@ namespace SyviTor.Manager
             try
             {
                 response = await _dataService.GetAsync(new Uri(url));
-                if (response != null && !string.IsNullOrEmpty(response))
+                if (!string.IsNullOrEmpty(response))
                 {
                     return response;
                 }
